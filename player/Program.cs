@@ -129,6 +129,7 @@ public partial class Player
                 CanvasGroup group => $"alpha {group.alpha:0.###} blocks raycasts {group.blocksRaycasts}",
                 Slider slider => $"slider {slider.value:0.###} of {slider.minValue}..{slider.maxValue}",
                 Button button => $"button interactable {button.interactable}",
+                AudioListener => $"listener volume {AudioListener.volume:0.###}",
                 Animation animation => $"animation {animation.playing}",
                 LineRenderer lineRenderer => "line " + string.Join(" ", lineRenderer.positions),
                 _ => null

@@ -34,6 +34,9 @@ public partial class Player
 
     void Build(int scene)
     {
+        var camera = new GameObject("Camera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<AudioListener>();
         if (scene == 0)
             Splash();
         else if (scene == 1)

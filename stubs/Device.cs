@@ -69,7 +69,7 @@ namespace UnityEngine
         }
     }
 
-    public static class AudioListener
+    public class AudioListener : Behaviour
     {
         public static float volume = 1;
     }
