@@ -66,7 +66,7 @@ public class SplashControl : MonoBehaviour
 			// With fadeInTime 2 and currentTime 0.5, currentFade is 0.25, so alpha is 0.75.
 			currentFade = Mathf.InverseLerp(0f, fadeInTime, currentTime);
 			fadePanel.alpha = 1.0f - currentFade;
-			AudioListener.volume = 1.0f - currentFade;
+			AudioListener.volume = currentFade;
 			yield return null;
 		}
 

@@ -49,9 +49,9 @@ public class JobTests
         var fade = Get<CanvasGroup>("FadePanel");
         Do("wait 0.1");
         Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
-        float alpha = fade.alpha;
+        var (alpha, volume) = (fade.alpha, AudioListener.volume);
         Do("wait 0.2");
-        Assert.True(fade.alpha < alpha);
+        Assert.True(fade.alpha < alpha && AudioListener.volume > volume);
         Do("wait 0.3");
         Assert.Equal((0f, 1f), (fade.alpha, AudioListener.volume));
         Do("wait 0.7");
