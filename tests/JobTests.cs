@@ -227,7 +227,7 @@ public class JobTests
         // The left panel spans x 96 to 672 and y 216 to 864; the margin is 20.
         Do("drag Offset1 2000 2000");
         Near(652, 844, node.transform.position);
-        Assert.Equal((556f / 576, 20f / 648), ((float)values["_XOffset1"], (float)values["_YOffset1"]), (a, b) => System.Math.Abs(a.Item1 - b.Item1) + System.Math.Abs(a.Item2 - b.Item2) < 1e-4);
+        Near(556f / 576, 20f / 648, new Vector3((float)values["_XOffset1"], (float)values["_YOffset1"], 0));
         var matrix = (Vector4)player.materials["ColourMatrix"].values["_Offset1"];
         Near(556f / 576, 628f / 648, new Vector3(matrix.x, matrix.y, 0));
         Do("drag Offset1 0 0");
