@@ -65,6 +65,15 @@ public partial class Player
         Engine.Frame(1 / 60f);
     }
 
+    // The object of that name, or null after saying that there is none.
+    static GameObject Named(string name)
+    {
+        var target = Find(name);
+        if (target == null)
+            Console.WriteLine("no object named " + name);
+        return target;
+    }
+
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
     // Pointer events and slider moves on the named object; false when nothing was done.
@@ -75,12 +84,9 @@ public partial class Player
             Console.WriteLine("unknown command: " + command);
             return false;
         }
-        var target = Find(words[1]);
+        var target = Named(words[1]);
         if (target == null)
-        {
-            Console.WriteLine("no object named " + words[1]);
             return false;
-        }
         var at = new PointerEventData { position = target.transform.position };
         if (command == "hover")
             ExecuteEvents.Execute<IPointerEnterHandler>(target, h => h.OnPointerEnter(at), true);
@@ -112,12 +118,9 @@ public partial class Player
                 Console.WriteLine($"{name} {value.Key} {value.Value}");
             return;
         }
-        var target = Find(name);
+        var target = Named(name);
         if (target == null)
-        {
-            Console.WriteLine("no object named " + name);
             return;
-        }
         var t = target.transform;
         Console.WriteLine($"{name}: {(target.activeInHierarchy ? "active" : "inactive")} at {t.position} rotation {t.rotation.eulerAngles}");
         foreach (var part in target.GetComponents<Component>().Concat(target.GetComponentsInChildren<Text>()).Distinct())
