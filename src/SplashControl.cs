@@ -40,8 +40,8 @@ public class SplashControl : MonoBehaviour
 			useFullscreen = false;
 		}
 
-		// 999 means no saved choice, so the last entry in Screen.resolutions is used.
-		if (currentResolution == 999) {
+		// 999 means no saved choice; it and any index past the end of Screen.resolutions use the last entry.
+		if (currentResolution > resolutions.Length - 1) {
 			currentResolution = (resolutions.Length - 1);
 		}
 		Screen.SetResolution (resolutions [currentResolution].width, resolutions [currentResolution].height, useFullscreen);

@@ -62,6 +62,14 @@ public class JobTests
     }
 
     [Fact]
+    public void SplashStillLoadsTheTitleWhenTheSavedResolutionIndexIsPastTheList()
+    {
+        PlayerPrefs.SetInt("ResolutionPref", 5);
+        Do("wait 3");
+        Assert.NotNull(Player.Find("Menu"));
+    }
+
+    [Fact]
     public void TitleFadesInAfterTheWaitWhileTheVolumeRises()
     {
         Do("wait 1.6");
