@@ -116,6 +116,10 @@ public class DragImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
             if (!mouseIn)
             {
                 thisImage.color = Color.white;
+
+                tooltipText.text = tooltipOff;
+                tooltipImage.color = offColour;
+                tooltipText.color = offTextColour;
             }
             isDragging = false;
         }
