@@ -228,14 +228,13 @@ public partial class Player
         return label;
     }
 
-    // A menu button: black with a white label, inverted on hover, clicking as it is pressed.
+    // A menu button: a bar inverted on hover, clicking as it is pressed; gives back its label.
     static Text Button(string name, Transform parent, string label, Action onClick)
     {
-        var go = Ui(name, parent);
-        go.AddComponent<Image>().color = Color.black;
+        var go = Bar(name, parent, label).gameObject;
         go.AddComponent<Button>().onClick = onClick;
         go.AddComponent<ButtonInvert>();
-        return Label(name + "Text", go.transform, label);
+        return go.GetComponentInChildren<Text>();
     }
 
     static Image Bar(string name, Transform parent, string text)
