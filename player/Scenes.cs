@@ -9,8 +9,6 @@ using UnityStandardAssets.ImageEffects;
 
 public partial class Player
 {
-    static readonly Color Magenta = new Color(1, 0, 1, 1);
-
     // name, xParam, xMin, xMax, yParam, yMin, yMax of each node in the creator's panels.
     static readonly (string, int, float, float, int, float, float)[] ColourNodes =
     {
@@ -173,7 +171,7 @@ public partial class Player
         tip.tooltip = "-DRAG TO SET THE VOLUME";
         tip.tooltipImage = Bar("Hint", options.transform, "-VOLUME");
         tip.tooltipText = tip.tooltipImage.GetComponentInChildren<Text>();
-        tip.onColour = Magenta;
+        tip.onColour = Color.magenta;
         tip.onTextColour = Color.black;
 
         menu.chapterNames = new[] { "ORIGIN", "FORM", "COLOUR", "NAME", "MOTION", "MIRROR", "ENDING" };
@@ -195,7 +193,7 @@ public partial class Player
         node.tooltip = "-" + name.ToUpper();
         node.tooltipImage = tooltip;
         node.tooltipText = tooltip.GetComponentInChildren<Text>();
-        node.onColour = Magenta;
+        node.onColour = Color.magenta;
         node.onTextColour = Color.black;
         node.matrixNum = matrix;
         node.pName = "_" + name;

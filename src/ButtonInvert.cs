@@ -12,8 +12,8 @@ public class ButtonInvert : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     Text buttonText;
     Image buttonImage;
 
-    Color TextOnColor = new Color(0,0,0,1);
-    Color TextBGColor = new Color(1,0,1,1);
+    Color TextOnColor = Color.black;
+    Color TextBGColor = Color.magenta;
 
 	// Use this for initialization
 	void Start () {

@@ -59,7 +59,7 @@ public class DragImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
         offTextColour = tooltipText.color;
 
 
-        hoverColor = new Color(1,0,1,1);
+        hoverColor = Color.magenta;
         thisImage = GetComponent<Image>();
 
 

@@ -49,6 +49,7 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
+        public static Color magenta => new Color(1, 0, 1, 1);
         public override string ToString() => "RGBA" + Mathf.Format(r, g, b, a);
     }
 

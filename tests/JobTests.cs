@@ -11,7 +11,6 @@ using Xunit;
 // Each job through the player's own scenes and commands, in a fresh working folder.
 public class JobTests
 {
-    static readonly Color Magenta = new Color(1, 0, 1, 1);
     readonly StringWriter output = new StringWriter();
     readonly Player player;
 
@@ -165,7 +164,7 @@ public class JobTests
     public void MenuButtonsInvertOnHoverClickAtARandomPitchAndTheClickerLivesOn()
     {
         Do("wait 2", "hover Begin");
-        Assert.Equal((Magenta, Color.black), (Get<Image>("Begin").color, Get<Text>("BeginText").color));
+        Assert.Equal((Color.magenta, Color.black), (Get<Image>("Begin").color, Get<Text>("BeginText").color));
         Do("leave Begin");
         Assert.Equal((Color.black, Color.white), (Get<Image>("Begin").color, Get<Text>("BeginText").color));
         var clicker = Player.Find("Clicker");
@@ -182,7 +181,7 @@ public class JobTests
     {
         Do("wait 2", "hover Volume");
         var text = Get<Text>("HintText");
-        Assert.Equal(("-DRAG TO SET THE VOLUME", Color.black, Magenta), (text.text, text.color, Get<Image>("Hint").color));
+        Assert.Equal(("-DRAG TO SET THE VOLUME", Color.black, Color.magenta), (text.text, text.color, Get<Image>("Hint").color));
         Do("leave Volume");
         Assert.Equal(("-VOLUME", Color.white, Color.black), (text.text, text.color, Get<Image>("Hint").color));
     }
@@ -241,9 +240,9 @@ public class JobTests
         Do("drag Offset1 0 0");
         Near(116, 236, node.transform.position);
         Do("hover Offset1");
-        Assert.Equal((Magenta, "-OFFSET1"), (node.GetComponent<Image>().color, Get<Text>("TooltipText").text));
+        Assert.Equal((Color.magenta, "-OFFSET1"), (node.GetComponent<Image>().color, Get<Text>("TooltipText").text));
         Do("drag Offset1 300 400");
-        Assert.Equal(Magenta, node.GetComponent<Image>().color);
+        Assert.Equal(Color.magenta, node.GetComponent<Image>().color);
         Do("leave Offset1");
         Assert.Equal((Color.white, "-DRAG A NODE"), (node.GetComponent<Image>().color, Get<Text>("TooltipText").text));
     }
